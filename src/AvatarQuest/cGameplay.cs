@@ -7,8 +7,8 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using DPSFXbox360AsDrawableGameComponent;
-using AvatarCustomAnimation;
+using DPSF;
+using CustomAvatarAnimation;
 
 
 
@@ -1202,14 +1202,14 @@ namespace AvatarQuest
                                     // jump leaves the board through the exit.
                                     if (hStaticVars.character.getPosY() > 1)
                                     {
-                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STATIC || hStaticVars.character.getState() == hStaticVars.EnumKekoState.PREMOVING)
+                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STANDBY || hStaticVars.character.getState() == hStaticVars.EnumKekoState.PREMOVING)
                                         {
                                             mLevel[hStaticVars.character.getPosX(), hStaticVars.character.getPosY() - 2].jumpTo();
                                         }
                                     }
                                     else if (hStaticVars.character.getPosY() < 2)
                                     {
-                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STATIC || hStaticVars.character.getState() == hStaticVars.EnumKekoState.PREMOVING)
+                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STANDBY || hStaticVars.character.getState() == hStaticVars.EnumKekoState.PREMOVING)
                                         {
                                             hStaticVars.character.MoveExit(true);
                                             mState = EnumGamePlay.PREWIN;
@@ -1223,7 +1223,7 @@ namespace AvatarQuest
                                     // rows 0 and 1 can jump down.
                                     if (hStaticVars.character.getPosY() < size - 2)
                                     {
-                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STATIC || hStaticVars.character.getState() == hStaticVars.EnumKekoState.PREMOVING)
+                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STANDBY || hStaticVars.character.getState() == hStaticVars.EnumKekoState.PREMOVING)
                                         {
                                             mLevel[hStaticVars.character.getPosX(), hStaticVars.character.getPosY() + 2].jumpTo();
                                         }
@@ -1236,7 +1236,7 @@ namespace AvatarQuest
                                     // start tile, they do nothing.
                                     if (hStaticVars.character.getPosY() < size && hStaticVars.character.getPosY() > -1)
                                     {
-                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STATIC || hStaticVars.character.getState() == hStaticVars.EnumKekoState.PREMOVING)
+                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STANDBY || hStaticVars.character.getState() == hStaticVars.EnumKekoState.PREMOVING)
                                         {
                                             if (hStaticVars.character.getPosX() > 1)
                                             {
@@ -1249,7 +1249,7 @@ namespace AvatarQuest
                                 {
                                     if (hStaticVars.character.getPosY() < size && hStaticVars.character.getPosY() > -1)
                                     {
-                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STATIC || hStaticVars.character.getState() == hStaticVars.EnumKekoState.PREMOVING)
+                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STANDBY || hStaticVars.character.getState() == hStaticVars.EnumKekoState.PREMOVING)
                                         {
                                             if (hStaticVars.character.getPosX() < size - 2)
                                             {
@@ -1271,7 +1271,7 @@ namespace AvatarQuest
                                 {
                                     if (hStaticVars.character.getPosY() < 1)
                                     {
-                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STATIC)
+                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STANDBY)
                                         {
                                             hStaticVars.character.MoveExit(false);
                                             mState = EnumGamePlay.PREWIN;
@@ -1299,7 +1299,7 @@ namespace AvatarQuest
                                     }
                                     else
                                     {
-                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STATIC)
+                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STANDBY)
                                         {
                                             hStaticVars.character.Move(hStaticVars.character.getPosX() - 1, hStaticVars.character.getPosY(), null, false);
                                         }
@@ -1317,7 +1317,7 @@ namespace AvatarQuest
                                     }
                                     else
                                     {
-                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STATIC)
+                                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STANDBY)
                                         {
                                             hStaticVars.character.Move(hStaticVars.character.getPosX() + 1, hStaticVars.character.getPosY(), null, false);
                                         }
@@ -1514,7 +1514,7 @@ namespace AvatarQuest
                     }
                     else
                     {
-                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STATIC)
+                        if (hStaticVars.character.getState() == hStaticVars.EnumKekoState.STANDBY)
                         {
                             
                             mCurrentTime = mTime;
@@ -1909,10 +1909,8 @@ namespace AvatarQuest
                     if (mLevelNumber == 0 && mSubLevelNumber > Levels.STAGE3SUBLEVELS[0])
                     {
                         mLevelNumber++; //cambiamos de level
-                        // Here mPerfect is cleared before being copied, so mCurrentPerfect is
-                        // always 0 at these stage 3 level ends.
-                        mPerfect = 0;
                         mCurrentPerfect = mPerfect;
+                        mPerfect = 0;
                         mSubLevelNumber = 1; //seteamos el sublevel a 1
                         mState = EnumGamePlay.RESUME;
                         mShowMap = 8;
@@ -1922,8 +1920,8 @@ namespace AvatarQuest
                     else if (mLevelNumber == 1 && mSubLevelNumber > Levels.STAGE3SUBLEVELS[1])
                     {
                         mLevelNumber++; //cambiamos de level
-                        mPerfect = 0;
                         mCurrentPerfect = mPerfect; 
+                        mPerfect = 0;
                         mSubLevelNumber = 1; //seteamos el sublevel a 1
                         mState = EnumGamePlay.RESUME;
                         mTime = Levels.STAGE3TIME[mLevelNumber];
@@ -1933,8 +1931,8 @@ namespace AvatarQuest
                     else if (mLevelNumber == 2 && mSubLevelNumber > Levels.STAGE3SUBLEVELS[2])
                     {
                         mLevelNumber++; //cambiamos de level
-                        mPerfect = 0;
                         mCurrentPerfect = mPerfect;
+                        mPerfect = 0;
                         mSubLevelNumber = 1; //seteamos el sublevel a 1
                         mState = EnumGamePlay.RESUME;
                         mTime = Levels.STAGE3TIME[mLevelNumber];
@@ -1979,8 +1977,8 @@ namespace AvatarQuest
                     if (mLevelNumber == 0 && mSubLevelNumber > Levels.STAGE4SUBLEVELS[0])
                     {
                         mLevelNumber++; //cambiamos de level
-                        mPerfect = 0;
                         mCurrentPerfect = mPerfect;
+                        mPerfect = 0;
                         mSubLevelNumber = 1; //seteamos el sublevel a 1
                         mState = EnumGamePlay.RESUME;
                         mShowMap = 12;
@@ -1990,8 +1988,8 @@ namespace AvatarQuest
                     else if (mLevelNumber == 1 && mSubLevelNumber > Levels.STAGE4SUBLEVELS[1])
                     {
                         mLevelNumber++; //cambiamos de level
-                        mPerfect = 0;
                         mCurrentPerfect = mPerfect;
+                        mPerfect = 0;
                         mSubLevelNumber = 1; //seteamos el sublevel a 1
                         mState = EnumGamePlay.RESUME;
                         mTime = Levels.STAGE4TIME[mLevelNumber];

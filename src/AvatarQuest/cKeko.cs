@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Storage;
-using AvatarQuest.Helpers;
+using Helpers;
 
 namespace AvatarQuest
 {

@@ -58,8 +58,8 @@ namespace AvatarQuest
         /// </summary>
         public static bool lockMemory = false;
         /// <summary>
-        /// saveGame and loadGame read device.IsConnected directly, so this must be assigned before
-        /// either is called.
+        /// Null until the device selector has chosen one; saveGame and loadGame open the selector
+        /// while it is null.
         /// </summary>
         public static StorageDevice device;
 
@@ -180,6 +180,11 @@ namespace AvatarQuest
                     // Centers horizontally on a 1280-wide screen. For example, text 400 wide gives
                     // x = 440.
                     int centeredText = (1280 - measure)/2;
+
+                    mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                    DrawTexture(mMessageTexture, 0, 620, 1280, 50);
+                    DrawText(mMessageFont, mensaje, centeredText, 620 + (50 - mMessageFont.LineSpacing) / 2);
+                    mSpriteBatch.End();
                 }
             }
 
@@ -231,7 +236,11 @@ namespace AvatarQuest
 
                 // doSaveGame clears saveRequested itself. On this path mState is left unchanged,
                 // and only the selector callbacks set Ok.
-                if (device.IsConnected)
+                if (device == null)
+                {
+                    Guide.BeginShowStorageDeviceSelector(AsyncCallbackSave, null);
+                }
+                else if (device.IsConnected)
                 {
                     doSaveGame(device);
                 }
@@ -258,7 +267,11 @@ namespace AvatarQuest
             {
                 loadRequested = true;
 
-                if (device.IsConnected)
+                if (device == null)
+                {
+                    Guide.BeginShowStorageDeviceSelector(AsyncCallbackLoad, null);
+                }
+                else if (device.IsConnected)
                 {
                     doLoadGame(device);
                 }
@@ -357,6 +370,7 @@ namespace AvatarQuest
             {
                 // If not, dispose of the container and return
                 container.Dispose();
+                loadRequested = false;
                 return;
             }
 
