@@ -186,6 +186,55 @@ namespace AvatarQuest.Tests
         }
 
         [Fact]
+        public void Tutorial_YSkipsTheTutorialsOfTheNextLevels()
+        {
+            using (Play play = new Play())
+            {
+                play.ToMainMenu();
+                play.Input("A");
+                play.Until(() => play.Game.Components.Contains(hStaticVars.gamePlay) && play.State == cGameplay.EnumGamePlay.TUTORIAL);
+                play.Input("Y");
+                play.Until(() => play.State == cGameplay.EnumGamePlay.PLAY);
+                play.Walk(play.RouteToExit());
+                play.Until(() => play.State == cGameplay.EnumGamePlay.PLAY);
+                play.Walk(play.RouteToExit());
+                play.Until(() => play.State == cGameplay.EnumGamePlay.RESUME);
+                play.Input("A");
+                play.Input("A");
+                play.Until(() => play.State == cGameplay.EnumGamePlay.PLAY || play.State == cGameplay.EnumGamePlay.TUTORIAL);
+                Assert.Equal(cGameplay.EnumGamePlay.PLAY, play.State);
+                Assert.Equal(1, hStaticVars.level);
+            }
+        }
+
+        [Fact]
+        public void End_TheLastLevelShowsTheCongratulationsThenGameOver()
+        {
+            Microsoft.Xna.Framework.GamerServices.Guide.SimulateTrialMode = false;
+            try
+            {
+                using (Play play = PlayFrom(4, 2, 14, 1000))
+                {
+                    play.Walk(play.RouteToExit());
+                    play.Until(() => play.State == cGameplay.EnumGamePlay.RESUME);
+                    Assert.Contains("sound Gamecomplete", play.Output);
+                    play.Input("A");
+                    Assert.True(play.Drawn("Content/Gameplay/congrats "));
+                    play.Input("A");
+                    Assert.True(play.Drawn("Content/Gameplay/gameover "));
+                    play.Input("A");
+                    play.Until(() => play.Drawn("Content/Menus/Textures/main "));
+                    Assert.Equal(1, hStaticVars.stage);
+                    Assert.Equal(0, hStaticVars.level);
+                }
+            }
+            finally
+            {
+                Microsoft.Xna.Framework.GamerServices.Guide.SimulateTrialMode = true;
+            }
+        }
+
+        [Fact]
         public void Clock_WarnsInTheLastSecondsThenGameOverSendsTheScore()
         {
             using (Play play = PlayFrom(1, 0, 1, 500))
