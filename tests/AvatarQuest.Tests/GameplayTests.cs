@@ -89,6 +89,22 @@ namespace AvatarQuest.Tests
         }
 
         [Fact]
+        public void Character_JumpsWithTheJumpAnimationAndStandsWithAnIdleOne()
+        {
+            using (Play play = PlayFrom(1, 0, 0))
+            {
+                System.Reflection.FieldInfo animation = typeof(cKeko).GetField("currentType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                play.Input("A Up");
+                play.Frames(10);
+                Assert.Equal(hStaticVars.EnumKekoState.JUMPING, hStaticVars.character.getState());
+                Assert.Equal("Jump", animation.GetValue(hStaticVars.character).ToString());
+                play.Until(() => hStaticVars.character.getState() == hStaticVars.EnumKekoState.STANDBY);
+                Assert.Equal(1, hStaticVars.character.getPosY());
+                Assert.StartsWith("Idle", animation.GetValue(hStaticVars.character).ToString());
+            }
+        }
+
+        [Fact]
         public void Sublevel_TransporterCarriesTheCharacterToItsTwin()
         {
             using (Play play = PlayFrom(1, 1, 0))

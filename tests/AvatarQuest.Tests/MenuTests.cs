@@ -316,7 +316,11 @@ namespace AvatarQuest.Tests
                 play.Input("A");
                 play.Frames(2);
                 Assert.True(play.Drawn("Content/Menus/Textures/help1 "));
-                play.Input("A");
+                // A mantenido pasa una sola página
+                GamePad.SetState(PlayerIndex.One, new GamePadState(true, Buttons.A));
+                play.Frames(10);
+                GamePad.SetState(PlayerIndex.One, new GamePadState(true));
+                play.Frames(1);
                 Assert.True(play.Drawn("Content/Menus/Textures/help2 "));
                 play.Input("Right");
                 play.Input("A");
