@@ -1,6 +1,6 @@
 // Stand-in for the DPSF particle library ("as drawable game component" build): particles move by
-// their velocity and die after their lifetime; nothing is rendered, drawing a system only records
-// its class name for the `screen` command.
+// their velocity; nothing is rendered, drawing a system only records its class name for the
+// `screen` command.
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -10,22 +10,12 @@ namespace DPSF
 {
     public class DPSFParticle
     {
-        public float ElapsedTime;
-        /// <summary>
-        /// Seconds the particle lives; 0 lives for ever.
-        /// </summary>
-        public float Lifetime;
-
         public virtual void Reset()
         {
-            ElapsedTime = 0;
-            Lifetime = 0;
         }
 
         public virtual void CopyFrom(DPSFParticle ParticleToCopy)
         {
-            ElapsedTime = ParticleToCopy.ElapsedTime;
-            Lifetime = ParticleToCopy.Lifetime;
         }
     }
 
@@ -95,17 +85,9 @@ namespace DPSF
 
         public virtual void Update(float elapsedTimeInSeconds)
         {
-            for (int i = Particles.Count - 1; i >= 0; i--)
+            foreach (Particle particle in Particles)
             {
-                Particles[i].ElapsedTime += elapsedTimeInSeconds;
-                if (Particles[i].Lifetime > 0 && Particles[i].ElapsedTime >= Particles[i].Lifetime)
-                {
-                    Particles.RemoveAt(i);
-                }
-                else
-                {
-                    UpdateParticle(Particles[i], elapsedTimeInSeconds);
-                }
+                UpdateParticle(particle, elapsedTimeInSeconds);
             }
         }
 
