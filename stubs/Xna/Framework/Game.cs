@@ -218,22 +218,13 @@ namespace Microsoft.Xna.Framework
         {
         }
 
-        protected virtual void UnloadContent()
-        {
-        }
-
+        /// <summary>
+        /// Over a copy taken first: a component added now runs from the next frame, a removed one
+        /// finishes this one.
+        /// </summary>
         protected virtual void Update(GameTime gameTime)
         {
-            List<IUpdateable> updateables = new List<IUpdateable>();
-            foreach (IGameComponent component in Components)
-            {
-                IUpdateable updateable = component as IUpdateable;
-                if (updateable != null)
-                {
-                    updateables.Add(updateable);
-                }
-            }
-            foreach (IUpdateable updateable in updateables.OrderBy(u => u.UpdateOrder).ToList())
+            foreach (IUpdateable updateable in Components.OfType<IUpdateable>().OrderBy(u => u.UpdateOrder).ToList())
             {
                 if (updateable.Enabled)
                 {
@@ -244,16 +235,7 @@ namespace Microsoft.Xna.Framework
 
         protected virtual void Draw(GameTime gameTime)
         {
-            List<IDrawable> drawables = new List<IDrawable>();
-            foreach (IGameComponent component in Components)
-            {
-                IDrawable drawable = component as IDrawable;
-                if (drawable != null)
-                {
-                    drawables.Add(drawable);
-                }
-            }
-            foreach (IDrawable drawable in drawables.OrderBy(d => d.DrawOrder).ToList())
+            foreach (IDrawable drawable in Components.OfType<IDrawable>().OrderBy(d => d.DrawOrder).ToList())
             {
                 if (drawable.Visible)
                 {
