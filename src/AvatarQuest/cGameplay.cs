@@ -1155,7 +1155,7 @@ namespace AvatarQuest
                             }
                         }
                         hSound.Play(hSound.Sounds.Lost);
-                        int perfect = mCurrentPerfect * 50;
+                        int perfect = mPerfect * 50;
                         int mResumedScore = perfect;
                         hStaticVars.mScore = hStaticVars.mScore + mResumedScore;
                         
@@ -1504,7 +1504,7 @@ namespace AvatarQuest
                             }
                         }
                         hSound.Play(hSound.Sounds.Lost);
-                        int perfect = mCurrentPerfect * 50;
+                        int perfect = mPerfect * 50;
                         int mResumedScore = perfect;
                         hStaticVars.mScore = hStaticVars.mScore + mResumedScore;
                         
@@ -1800,6 +1800,7 @@ namespace AvatarQuest
                     {
                         mState = EnumGamePlay.RESUME;
 
+                        mCurrentPerfect = mPerfect;
                         mPerfect = 0;
                         
                         mTime = Levels.STAGE2TIME[0]; //lo cambiamos por el 1
@@ -1840,6 +1841,9 @@ namespace AvatarQuest
                             mLastLevel = true;
                             size = 6;
                             mLevelCount = 142;
+                            mTotalSubLevels = Levels.STAGE4SUBLEVELS[mLevelNumber];
+                            levelType = Levels.STAGE4LEVELSTYPE[mLevelNumber];
+                            break;
                         }
                         else
                         {
@@ -1886,6 +1890,7 @@ namespace AvatarQuest
                     {
                         mState = EnumGamePlay.RESUME;
 
+                        mCurrentPerfect = mPerfect;
                         mPerfect = 0;
                         
                         mTime = Levels.STAGE3TIME[0]; //lo cambiamos por el 1
@@ -1950,6 +1955,7 @@ namespace AvatarQuest
                     {
                         mState = EnumGamePlay.RESUME;
 
+                        mCurrentPerfect = mPerfect;
                         mPerfect = 0;
                         mTime = Levels.STAGE4TIME[0];
                         stageBackground++;
@@ -2010,6 +2016,7 @@ namespace AvatarQuest
                     {
                         mWin = true;
                         mState = EnumGamePlay.RESUME;
+                        mCurrentPerfect = mPerfect;
                         //sound final felicitación
                         hSound.Play(hSound.Sounds.Gamecomplete);
                         congrats = mContent.Load<Texture2D>("Content/Gameplay/congrats");

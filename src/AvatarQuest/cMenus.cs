@@ -223,12 +223,12 @@ namespace AvatarQuest
             }
 
             /// <summary>
-            /// The allowAnonim argument is not stored. Subclasses have to set mAllowAnonim
-            /// themselves, as the press-start screen does in Init.
+            /// Screens built with allowAnonim are not sent back to press-start by the sign-in check.
             /// </summary>
             public cMenu(Game game, string fontName, bool allowAnonim)
                 : base(game)
             {
+                mAllowAnonim = allowAnonim;
                 mActive = true;
                 mPurchaseShow = false;
                 mClosedSession = false;
@@ -268,7 +268,7 @@ namespace AvatarQuest
                 // Screens that require sign-in send the player back to press-start when the gamer
                 // at playerIndex signs out or changes. The check is skipped during a purchase,
                 // because the sign-in guide can change who is signed in.
-                if (!hStaticVars.purchasing && !mAllowAnonim && mAccion != enumAcciones.NoAccion && mAccion != enumAcciones.PressStar)
+                if (!hStaticVars.purchasing && !mAllowAnonim && mAccion != enumAcciones.PressStar)
                 {
                     // The gamer at playerIndex is compared by its ToString() against the player's
                     // stored name. The check only runs when hPlayers.Player is set.
@@ -298,9 +298,10 @@ namespace AvatarQuest
                 hStaticVars.mPerfects = 0;
                 hStaticVars.mTime = 0;
                 hSaveGameManager.saveGame();
-                // This assumes a gamer is signed in at playerIndex; a null entry there throws. A
-                // gamer who lacks purchase privileges gets a sign-in prompt instead, and the
-                // purchasing flag makes the menu retry the marketplace once the guide closes.
+                // A gamer is signed in at playerIndex here: the sign-in check leaves the screen on
+                // the first frame after a sign-out. A gamer who lacks purchase privileges gets a
+                // sign-in prompt instead, and the purchasing flag makes the menu retry the
+                // marketplace once the guide closes.
                 if (Gamer.SignedInGamers[hStaticVars.playerIndex].Privileges.AllowPurchaseContent)
                 {
                     Guide.ShowMarketplace(hStaticVars.playerIndex);
@@ -1633,8 +1634,8 @@ namespace AvatarQuest
             {
                 mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
 
-                // This assumes a gamer is signed in at playerIndex; a null entry there throws.
-                string gamertag = Gamer.SignedInGamers[hStaticVars.playerIndex].Gamertag;
+                // The player's own entries are picked out by the name of the player who claimed the game.
+                string gamertag = hPlayers.Player.Name;
                 int numToGo = 0;
                 Color mEnableColor;
                 Color mEnableColor2;

@@ -1,6 +1,5 @@
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace AvatarQuest.Tests
@@ -155,10 +154,15 @@ namespace AvatarQuest.Tests
         [Fact]
         public void Stages_TheEndOfStage1LeadsToTheForest()
         {
-            using (Play play = PlayFrom(1, 2, 1))
+            using (Play play = PlayFrom(1, 2, 1, 0, 2))
             {
                 play.Walk("Right", "Right", "Up", "Up", "Left", "Left", "Up", "Up");
                 play.Until(() => play.State == cGameplay.EnumGamePlay.RESUME);
+                play.Frames(1);
+                // el fin de stage también cuenta los perfectos del level
+                int perfects = (hStaticVars.mScore - hStaticVars.mTime * 100) / 50;
+                Assert.True(perfects >= 2);
+                Assert.True(play.Drawn("text \"" + perfects * 50 + "\""));
                 play.Input("A");
                 play.Input("A");
                 play.Until(() => play.State == cGameplay.EnumGamePlay.PLAY);
@@ -186,6 +190,9 @@ namespace AvatarQuest.Tests
                 Assert.Equal(4, hStaticVars.stage);
                 Assert.Equal(1, hStaticVars.level);
                 Assert.Equal(36, play.Game.Components.OfType<cRune>().Count());
+                // stage 4 level 1 es de arcoíris, sin transportadores
+                Assert.Contains(play.Game.Components.OfType<cRune>(), rune => rune.getType() == hStaticVars.EnumRuneType.RAINBOW);
+                Assert.DoesNotContain(play.Game.Components.OfType<cRune>(), rune => rune.getType() == hStaticVars.EnumRuneType.TRANSPORTER);
                 Assert.True(play.Drawn("particles cNiebla"));
             }
         }
@@ -253,7 +260,7 @@ namespace AvatarQuest.Tests
         [Fact]
         public void Clock_WarnsInTheLastSecondsThenGameOverSendsTheScore()
         {
-            using (Play play = PlayFrom(1, 0, 1, 500))
+            using (Play play = PlayFrom(1, 0, 1, 500, 2))
             {
                 play.Until(() => hStaticVars.mTime == 5);
                 play.Frames(1);
@@ -272,7 +279,8 @@ namespace AvatarQuest.Tests
                 Highscore[] scores = new Highscore[50];
                 Assert.Equal(1, hStaticVars.highscore.GetHighscores(scores));
                 Assert.Equal(1, hStaticVars.highscore.GetHighscores(scores, PlayerIndex.One));
-                Assert.Equal(500, scores[0].Score);
+                // 50 por perfecto
+                Assert.Equal(600, scores[0].Score);
             }
         }
 
@@ -281,11 +289,9 @@ namespace AvatarQuest.Tests
         {
             using (Play play = PlayFrom(1, 0, 1))
             {
-                GamePad.SetState(PlayerIndex.One, new GamePadState(false));
-                play.Frames(2);
+                play.Input("disconnect");
                 Assert.Equal(cGameplay.EnumGamePlay.PAUSE, play.State);
-                GamePad.SetState(PlayerIndex.One, new GamePadState(true));
-                play.Frames(1);
+                play.Input("connect");
                 Assert.True(play.Drawn("Content/Gameplay/pause "));
                 play.Input("Left");
                 Assert.Contains("volume Music 0.89", play.Output);
@@ -331,6 +337,21 @@ namespace AvatarQuest.Tests
                 Assert.DoesNotContain(hStaticVars.character, play.Game.Components);
                 play.Frames(1);
                 Assert.Contains("guide: sign in", play.Output);
+
+                // Scores (Down, Down, A) y fin de demo (Up, A; luego Y): también vuelven a press-start
+                foreach (string[] screen in new[] { new[] { "Down", "Down", "A" }, new[] { "Up", "A" } })
+                {
+                    play.Input("signin Ann");
+                    play.Input("Start");
+                    play.Until(() => play.Drawn("Content/Menus/Textures/main "));
+                    foreach (string line in screen)
+                        play.Input(line);
+                    play.Frames(5);
+                    play.Input("signout");
+                    play.Frames(5);
+                    play.Input("Y");
+                    play.Until(() => play.Drawn("Content/Menus/Textures/start "));
+                }
             }
         }
     }

@@ -12,8 +12,8 @@ namespace Microsoft.Xna.Framework
 {
     /// <summary>
     /// One command a line, each taking effect on the next frame. A button line holds its buttons
-    /// for one frame, then releases them for one frame; `wait N` takes N frames; signin, signout,
-    /// cancel and screen take no frame of their own.
+    /// for one frame, then releases them for one frame; `wait N` takes N frames; disconnect and
+    /// connect take one frame; signin, signout, cancel and screen take no frame of their own.
     /// </summary>
     public static class StandardInput
     {
@@ -174,6 +174,10 @@ namespace Microsoft.Xna.Framework
                 case "cancel":
                     Guide.Cancel();
                     return false;
+                case "disconnect":
+                case "connect":
+                    GamePad.SetState(pad, new GamePadState(verb == "connect"));
+                    return true;
                 case "screen":
                     Console.Write(ScreenRecorder.Print());
                     return false;
