@@ -85,10 +85,6 @@ namespace Microsoft.Xna.Framework.Audio
     {
         public WaveBank(AudioEngine audioEngine, string nonStreamingWaveBankFilename)
         {
-            if (audioEngine == null)
-            {
-                throw new ArgumentNullException("audioEngine");
-            }
             XactFile.ReadLines(nonStreamingWaveBankFilename);
         }
 
@@ -107,10 +103,6 @@ namespace Microsoft.Xna.Framework.Audio
         /// </summary>
         public SoundBank(AudioEngine audioEngine, string filename)
         {
-            if (audioEngine == null)
-            {
-                throw new ArgumentNullException("audioEngine");
-            }
             engine = audioEngine;
             foreach (string line in XactFile.ReadLines(filename))
             {
@@ -223,10 +215,6 @@ namespace Microsoft.Xna.Framework.Audio
     {
         internal static List<string> ReadLines(string file)
         {
-            if (file == null)
-            {
-                throw new ArgumentNullException("file");
-            }
             string path = ContentManager.FindBesideProgram(file);
             if (path == null || !File.Exists(path))
             {

@@ -29,33 +29,9 @@ namespace Microsoft.Xna.Framework.Content
     public class ContentManager : IDisposable
     {
         private readonly Dictionary<string, object> loaded = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-        private string rootDirectory = "";
 
         public ContentManager(IServiceProvider serviceProvider)
-            : this(serviceProvider, "")
         {
-        }
-
-        public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
-        {
-            if (serviceProvider == null)
-            {
-                throw new ArgumentNullException("serviceProvider");
-            }
-            RootDirectory = rootDirectory;
-        }
-
-        public string RootDirectory
-        {
-            get { return rootDirectory; }
-            set
-            {
-                if (value == null)
-                {
-                    throw new ArgumentNullException("value");
-                }
-                rootDirectory = value;
-            }
         }
 
         /// <summary>
@@ -63,10 +39,6 @@ namespace Microsoft.Xna.Framework.Content
         /// </summary>
         public T Load<T>(string assetName)
         {
-            if (string.IsNullOrEmpty(assetName))
-            {
-                throw new ArgumentNullException("assetName");
-            }
             string key = assetName.Replace('\\', '/');
             object asset;
             if (loaded.TryGetValue(key, out asset) && asset is T)
@@ -133,9 +105,8 @@ namespace Microsoft.Xna.Framework.Content
         /// </summary>
         internal static string FindBesideProgram(string relativePath)
         {
-            string path = relativePath.Replace('\\', '/');
-            string current = Path.IsPathRooted(path) ? "/" : AppContext.BaseDirectory;
-            foreach (string segment in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
+            string current = AppContext.BaseDirectory;
+            foreach (string segment in relativePath.Replace('\\', '/').Split('/', StringSplitOptions.RemoveEmptyEntries))
             {
                 current = FindEntry(current, segment);
                 if (current == null)
@@ -148,7 +119,7 @@ namespace Microsoft.Xna.Framework.Content
 
         private string FindAsset(string assetName, Type type)
         {
-            string path = (RootDirectory.Length == 0 ? assetName : RootDirectory + "/" + assetName).Replace('\\', '/');
+            string path = assetName.Replace('\\', '/');
             int slash = path.LastIndexOf('/');
             string folder = slash < 0 ? AppContext.BaseDirectory : FindBesideProgram(path.Substring(0, slash));
             string name = path.Substring(slash + 1);
@@ -183,14 +154,6 @@ namespace Microsoft.Xna.Framework.Content
 
         private static string FindEntry(string folder, string name)
         {
-            if (name == ".")
-            {
-                return folder;
-            }
-            if (name == "..")
-            {
-                return Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(folder)) ?? folder;
-            }
             string exact = Path.Combine(folder, name);
             if (File.Exists(exact) || Directory.Exists(exact))
             {

@@ -33,36 +33,14 @@ namespace Microsoft.Xna.Framework
         public TimeSpan TotalGameTime { get; private set; }
     }
 
+    /// <summary>
+    /// Nothing adds a service, so none is found.
+    /// </summary>
     public class GameServiceContainer : IServiceProvider
     {
-        private readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
-
-        public void AddService(Type type, object provider)
-        {
-            if (type == null)
-            {
-                throw new ArgumentNullException("type");
-            }
-            if (provider == null)
-            {
-                throw new ArgumentNullException("provider");
-            }
-            if (services.ContainsKey(type))
-            {
-                throw new ArgumentException("A service of this type is already present.");
-            }
-            services.Add(type, provider);
-        }
-
         public object GetService(Type type)
         {
-            if (type == null)
-            {
-                throw new ArgumentNullException("type");
-            }
-            object provider;
-            services.TryGetValue(type, out provider);
-            return provider;
+            return null;
         }
     }
 
@@ -70,13 +48,6 @@ namespace Microsoft.Xna.Framework
     {
         public GraphicsDeviceManager(Game game)
         {
-            if (game == null)
-            {
-                throw new ArgumentNullException("game");
-            }
-            PreferredBackBufferWidth = 1280;
-            PreferredBackBufferHeight = 720;
-            game.graphicsDeviceManager = this;
         }
 
         public int PreferredBackBufferWidth { get; set; }
@@ -95,8 +66,6 @@ namespace Microsoft.Xna.Framework
         /// Game time of the running game, read by the video player.
         /// </summary>
         internal static TimeSpan Clock;
-
-        internal GraphicsDeviceManager graphicsDeviceManager;
 
         private readonly List<IGameComponent> notYetInitialized = new List<IGameComponent>();
         private bool started;
@@ -120,7 +89,7 @@ namespace Microsoft.Xna.Framework
             Components.ComponentAdded += OnComponentAdded;
             Components.ComponentRemoved += OnComponentRemoved;
             Services = new GameServiceContainer();
-            Content = new ContentManager(Services, "");
+            Content = new ContentManager(Services);
         }
 
         public GameComponentCollection Components { get; private set; }
@@ -177,11 +146,6 @@ namespace Microsoft.Xna.Framework
             RaiseExiting();
         }
 
-        public void RunOneFrame()
-        {
-            Tick();
-        }
-
         /// <summary>
         /// One frame: input, Update, Draw. Never sleeps and never reads standard input.
         /// </summary>
@@ -192,8 +156,6 @@ namespace Microsoft.Xna.Framework
                 started = true;
                 GraphicsDevice = new GraphicsDevice();
                 Initialize();
-                InitializePending();
-                running = true;
             }
 
             StandardInput.NextFrame();

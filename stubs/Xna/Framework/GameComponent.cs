@@ -126,10 +126,6 @@ namespace Microsoft.Xna.Framework
 
         protected override void InsertItem(int index, IGameComponent item)
         {
-            if (item == null)
-            {
-                throw new ArgumentNullException("item");
-            }
             if (IndexOf(item) >= 0)
             {
                 throw new ArgumentException("Cannot add the same game component to a game component collection multiple times.");
@@ -148,19 +144,6 @@ namespace Microsoft.Xna.Framework
             if (ComponentRemoved != null)
             {
                 ComponentRemoved(item);
-            }
-        }
-
-        protected override void SetItem(int index, IGameComponent item)
-        {
-            throw new NotSupportedException("Cannot set an item of a game component collection.");
-        }
-
-        protected override void ClearItems()
-        {
-            while (Count > 0)
-            {
-                RemoveItem(Count - 1);
             }
         }
     }

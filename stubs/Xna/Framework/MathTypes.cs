@@ -195,23 +195,6 @@ namespace Microsoft.Xna.Framework
 
         public static Matrix CreatePerspectiveFieldOfView(float fieldOfView, float aspectRatio, float nearPlaneDistance, float farPlaneDistance)
         {
-            if (fieldOfView <= 0 || fieldOfView >= Math.PI)
-            {
-                throw new ArgumentOutOfRangeException("fieldOfView", "fieldOfView must be greater than 0 and less than Pi.");
-            }
-            if (nearPlaneDistance <= 0)
-            {
-                throw new ArgumentOutOfRangeException("nearPlaneDistance", "nearPlaneDistance must be greater than 0.");
-            }
-            if (farPlaneDistance <= 0)
-            {
-                throw new ArgumentOutOfRangeException("farPlaneDistance", "farPlaneDistance must be greater than 0.");
-            }
-            if (nearPlaneDistance >= farPlaneDistance)
-            {
-                throw new ArgumentOutOfRangeException("nearPlaneDistance", "nearPlaneDistance must be less than farPlaneDistance.");
-            }
-
             float yScale = 1.0f / (float)Math.Tan(fieldOfView * 0.5f);
             Matrix m = new Matrix();
             m.M11 = yScale / aspectRatio;
