@@ -1,8 +1,4 @@
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Audio;
-using System.Linq;
-using DPSF;
 
 namespace DPSF.ParticleSystems
 {
@@ -11,10 +7,6 @@ namespace DPSF.ParticleSystems
     // ------------------------------------------------
     // This is derived from the following default particle system type: 
     // DefaultPointSpriteParticleSystem
-    // ----
-    // Since this particle system type is derived from the DefaultPointSpriteParticleSystem, the 
-    // "UpdateParticleFunction()" and "UpdateParticleSystemFunction()" are default functions. 
-    // Because of this, they are named differently so that they can be customized.
     // ------------------------------------------------
     //*****************************************************************************************************************************
     public class AnimatedSpriteParticleSystem : DefaultPointSpriteParticleSystem
@@ -24,25 +16,6 @@ namespace DPSF.ParticleSystems
         //***********************************************************
         public AnimatedSpriteParticleSystem(Game cGame)
             : base(cGame)
-        {
-        }
-
-
-        //***********************************************************
-        // This is the customized UpdateParticleFunction() for the default 
-        // DefaultPointSpriteParticle type. This will be what happens
-        // to each INDIVIDUAL PARTICLE in the system each cycle.
-        //***********************************************************
-        public void UpdateParticleFunctionExample(DefaultPointSpriteParticle cParticle, float fElapsedTimeInSeconds)
-        {
-        }
-
-        //***********************************************************
-        // This is the customized UpdateParticleSystemFunction() for the default 
-        // DefaultPointSpriteParticle type. This will be what happens to the
-        // PARTICLE SYSTEM each cycle.
-        //***********************************************************
-        public void UpdateParticleSystemFunctionExample(float fElapsedTimeInSeconds)
         {
         }
     }

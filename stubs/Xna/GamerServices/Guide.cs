@@ -11,8 +11,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 {
     public static class Guide
     {
-        private static bool simulateTrialMode = true;
-
         public static bool IsVisible { get; internal set; }
 
         public static bool IsTrialMode
@@ -23,11 +21,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         /// <summary>
         /// True unless a test sets it false; the Game constructor does not reset it.
         /// </summary>
-        public static bool SimulateTrialMode
-        {
-            get { return simulateTrialMode; }
-            set { simulateTrialMode = value; }
-        }
+        public static bool SimulateTrialMode { get; set; } = true;
 
         /// <summary>
         /// Opens the guide until the input line `signin NAME` or `cancel`.
