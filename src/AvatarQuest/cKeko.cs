@@ -364,10 +364,11 @@ namespace AvatarQuest
                             UpdateAvatarMovement(-5);
                         }
                     }
-                    // Keeps mRotation within 0..360 after a teleport spin; both values are shifted
-                    // by the same 360 so the pending target stays reachable. Example: 180 spun to
-                    // 540 ends at 180 again once wrapped.
-                    if (mRotation > 360)
+                    // Keeps mRotation below 360 after a teleport spin, wrapping once the step to
+                    // 360 has set the facing, so the next step turns from 0; both values are
+                    // shifted by the same 360 so the pending target stays reachable. Example: 180
+                    // spun to 540 ends at 180 again once wrapped.
+                    if (mRotation >= 360)
                     { mRotation -= 360; mNextRotation -= 360; }
                     break;
                 case (hStaticVars.EnumKekoState.PREMOVING):

@@ -236,17 +236,17 @@ namespace AvatarQuest
         {
             //salto columnas
             if( hStaticVars.currentType == hStaticVars.EnumRuneType.EMPTY )
-               if( mPosY + 2  >= hStaticVars.character.getPosY() || mPosY -2 >= hStaticVars.character.getPosY() )
+               if( mPosY + 2  >= hStaticVars.character.getPosY() && mPosY -2 <= hStaticVars.character.getPosY() )
                    return false;
 
              //mismo columna
                if (mPosX == hStaticVars.character.getPosX())
-                   if (mPosY + 2 >= hStaticVars.character.getPosY() || mPosY - 2 >= hStaticVars.character.getPosY())
+                   if (mPosY + 2 >= hStaticVars.character.getPosY() && mPosY - 2 <= hStaticVars.character.getPosY())
                        return false;
 
              //Salto fila
                    if (mPosY == hStaticVars.character.getPosY())
-                       if (mPosX + 2 >= hStaticVars.character.getPosX() || mPosX - 2 >= hStaticVars.character.getPosX())
+                       if (mPosX + 2 >= hStaticVars.character.getPosX() && mPosX - 2 <= hStaticVars.character.getPosX())
                            return false;
 
                    return true;

@@ -234,8 +234,8 @@ namespace AvatarQuest
             {
                 saveRequested = true;
 
-                // doSaveGame clears saveRequested itself. On this path mState is left unchanged,
-                // and only the selector callbacks set Ok.
+                // doSaveGame clears saveRequested itself. A save that went through sets Ok, here
+                // as in the selector callback, so an earlier Disconnected is not shown for it.
                 if (device == null)
                 {
                     Guide.BeginShowStorageDeviceSelector(AsyncCallbackSave, null);
@@ -243,6 +243,7 @@ namespace AvatarQuest
                 else if (device.IsConnected)
                 {
                     doSaveGame(device);
+                    mState = enumState.Ok;
                 }
                 else
                 {

@@ -73,6 +73,8 @@ namespace Helpers
         /// </summary>
         public override void Initialize()
         {
+            // Allocated before the try, so stopSounds and Dispose find it even if audio fails.
+            mSounds = new Cue[4];
             try
             {
                 // XACT3
@@ -83,10 +85,6 @@ namespace Helpers
 
                 mFXVolume = 10;
                 mMusicVolume = 10;
-
-                // Allocated inside the try, so if audio loading throws, mSounds stays null and
-                // stopSounds or Dispose would dereference it.
-                mSounds = new Cue[4];
             }
             catch//not initialize audio
             {
@@ -96,7 +94,7 @@ namespace Helpers
 
 
         /// <summary>
-        /// Setting this needs a loaded audioEngine; it is used with no null check.
+        /// Without a loaded audioEngine only the level is kept.
         /// </summary>
         public static byte volumeMusic
         {
@@ -104,6 +102,8 @@ namespace Helpers
             set {
 
                 mMusicVolume = value;
+                if (audioEngine == null)
+                    return;
                 // Level 1 turns music off; any other level turns it on and resumes the stored cue.
                 if (value == 1)
                 {
@@ -129,6 +129,8 @@ namespace Helpers
             set {
 
                 mFXVolume = value;
+                if (audioEngine == null)
+                    return;
 
                 // Level 1 turns effects off; the category volume below is still set from the same
                 // 1..10 scale.
@@ -157,10 +159,13 @@ namespace Helpers
             {
                 if (music)
                 {
-                    // A stopped cue cannot be replayed in XACT, so it is disposed and a fresh cue
-                    // is fetched by name.
-                    if (mMusicCue != null && mMusicCue.IsStopped)
+                    // Only one song plays: the current cue is stopped and disposed (a stopped cue
+                    // cannot be replayed in XACT) and a fresh cue is fetched by name.
+                    if (mMusicCue != null)
+                    {
+                        mMusicCue.Stop(AudioStopOptions.Immediate);
                         mMusicCue.Dispose();
+                    }
 
                     mMusicCue = soundBank.GetCue(soundName);
                     // The cue is still stored when music is off, so playMusic can start it once
@@ -280,10 +285,11 @@ namespace Helpers
                 if (mMusicCue != null && mMusic == true)
                     if (mMusicCue.IsStopped)
                     {
+                        // The name is read before the stopped cue is disposed, to fetch a fresh cue
+                        // with the same name.
+                        string name = mMusicCue.Name;
                         mMusicCue.Dispose();
-                        // Reads Name from the cue just disposed to fetch a fresh cue with the same
-                        // name.
-                        mMusicCue = soundBank.GetCue(mMusicCue.Name);
+                        mMusicCue = soundBank.GetCue(name);
                         mMusicCue.Play();
                     }
                     else if (mMusicCue.IsPrepared)

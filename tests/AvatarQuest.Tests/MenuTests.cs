@@ -220,6 +220,8 @@ namespace AvatarQuest.Tests
                 hStaticVars.level = 1;
                 play.StartPlaying();
                 Assert.Equal(2, play.Runes.Cast<cRune>().Count(r => r.getType() == hStaticVars.EnumRuneType.TRANSPORTER));
+                // La música del menú para antes de la de la playa
+                Assert.Contains("stop Music4\nsound Music1", play.Output);
             }
         }
 

@@ -92,6 +92,13 @@ namespace AvatarQuest.Tests
                 Assert.Equal(hSaveGameManager.enumState.Disconnected, hSaveGameManager.State);
                 Assert.True(play.Drawn("texture Content/Menus/Textures/bar 0,620 1280x50"));
                 Assert.True(play.Drawn("text \"Device Disconnected. Save not Completed.\""));
+
+                // Con el dispositivo de vuelta guarda sin aviso
+                Directory.CreateDirectory(play.Storage);
+                play.Input("A");
+                play.Input("B");
+                Assert.False(play.Drawn("Save not Completed"));
+                Assert.True(File.Exists(play.SaveFile("Ann")));
             }
         }
     }

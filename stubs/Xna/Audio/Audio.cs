@@ -142,16 +142,30 @@ namespace Microsoft.Xna.Framework.Audio
         private readonly AudioEngine engine;
         private readonly bool music;
         private bool played;
+        private string name;
 
         internal Cue(AudioEngine engine, string name, string category)
         {
             this.engine = engine;
-            Name = name;
+            this.name = name;
             music = category == "Music";
             IsPrepared = true;
         }
 
-        public string Name { get; private set; }
+        /// <summary>
+        /// A disposed cue throws here, as it does in Play.
+        /// </summary>
+        public string Name
+        {
+            get
+            {
+                if (IsDisposed)
+                {
+                    throw new ObjectDisposedException("Cue");
+                }
+                return name;
+            }
+        }
 
         public bool IsPlaying { get; private set; }
 
