@@ -479,8 +479,8 @@ namespace AvatarQuest
             
             // The grid is centred on a 1280x720 screen with 64-pixel cells. For example, size 3
             // gives startX 544 and startY 264, and size 6 gives 448 and 168.
-            hStaticVars.startX = (1280 - size * 64) / 2;
-            hStaticVars.startY = (720 - size * 64) / 2;
+            hStaticVars.startX = (1280 - size * hStaticVars.SIZE) / 2;
+            hStaticVars.startY = (720 - size * hStaticVars.SIZE) / 2;
 
             //dependiendo del nivel
             if (stageBackground > 1)
@@ -2105,7 +2105,7 @@ namespace AvatarQuest
             // The exit sits one cell above the grid and the start sits one cell below it. The -63
             // and +1 leave a one-pixel gap at each edge.
             DrawTexture(mExit, hStaticVars.startX, hStaticVars.startY - 63);
-            DrawTexture(mStart, hStaticVars.startX, hStaticVars.startY + 64 * size + 1);
+            DrawTexture(mStart, hStaticVars.startX, hStaticVars.startY + hStaticVars.SIZE * size + 1);
         }
 
         /// <summary>

@@ -95,8 +95,8 @@ namespace AvatarQuest
             mPosY = mPosInitY;
 
             // Tiles are 64 screen pixels; e.g. column 3 with startX 100 gives mX 292.
-            mX = mPosX * 64 + hStaticVars.startX;
-            mY = mPosY * 64 + hStaticVars.startY;
+            mX = mPosX * hStaticVars.SIZE + hStaticVars.startX;
+            mY = mPosY * hStaticVars.SIZE + hStaticVars.startY;
             // Same evenness rule applied at spawn so later 2 pixel jump steps can land exactly on
             // a tile origin.
             if (mX % 2 == 1)
@@ -380,28 +380,28 @@ namespace AvatarQuest
                             // PREMOVING walks the first 20 pixels of a 64 pixel tile step (64 -
                             // 44), then MOVING covers the remaining 44 until the exact tile origin
                             // is hit.
-                            if (mY == mNextPosY * 64 + hStaticVars.startY + 44)
+                            if (mY == mNextPosY * hStaticVars.SIZE + hStaticVars.startY + 44)
                             {
                                 mState = hStaticVars.EnumKekoState.MOVING;
                             }
                             break;
                         case (hStaticVars.EnumKekoDirection.DOWN):
                             mY++;
-                            if (mY == mNextPosY * 64 + hStaticVars.startY - 44)
+                            if (mY == mNextPosY * hStaticVars.SIZE + hStaticVars.startY - 44)
                             {
                                 mState = hStaticVars.EnumKekoState.MOVING;
                             }
                             break;
                         case (hStaticVars.EnumKekoDirection.LEFT):
                             mX--;
-                            if (mX == mNextPosX * 64 + hStaticVars.startX + 44)
+                            if (mX == mNextPosX * hStaticVars.SIZE + hStaticVars.startX + 44)
                             {
                                 mState = hStaticVars.EnumKekoState.MOVING;
                             }
                             break;
                         case (hStaticVars.EnumKekoDirection.RIGHT):
                             mX++;
-                            if (mX == mNextPosX * 64 + hStaticVars.startX - 44)
+                            if (mX == mNextPosX * hStaticVars.SIZE + hStaticVars.startX - 44)
                             {
                                 mState = hStaticVars.EnumKekoState.MOVING;
                             }
@@ -417,7 +417,7 @@ namespace AvatarQuest
                             // The equality test only fires if mY is stepped one pixel at a time
                             // from an aligned start; overshooting would leave the character
                             // walking forever.
-                            if (mY == mNextPosY * 64 + hStaticVars.startY)
+                            if (mY == mNextPosY * hStaticVars.SIZE + hStaticVars.startY)
                             {
                                 PlayRandomIdle();
                                 mState = hStaticVars.EnumKekoState.STANDBY;
@@ -430,7 +430,7 @@ namespace AvatarQuest
                             break;
                         case (hStaticVars.EnumKekoDirection.DOWN):
                             mY++;
-                            if (mY == mNextPosY * 64 + hStaticVars.startY)
+                            if (mY == mNextPosY * hStaticVars.SIZE + hStaticVars.startY)
                             {
                                 PlayRandomIdle();
                                 mState = hStaticVars.EnumKekoState.STANDBY;
@@ -443,7 +443,7 @@ namespace AvatarQuest
                             break;
                         case (hStaticVars.EnumKekoDirection.LEFT):
                             mX--;
-                            if (mX == mNextPosX * 64 + hStaticVars.startX)
+                            if (mX == mNextPosX * hStaticVars.SIZE + hStaticVars.startX)
                             {
                                 PlayRandomIdle();
                                 mState = hStaticVars.EnumKekoState.STANDBY;
@@ -456,7 +456,7 @@ namespace AvatarQuest
                             break;
                         case (hStaticVars.EnumKekoDirection.RIGHT):
                             mX++;
-                            if (mX == mNextPosX * 64 + hStaticVars.startX)
+                            if (mX == mNextPosX * hStaticVars.SIZE + hStaticVars.startX)
                             {
                                 PlayRandomIdle();
                                 mState = hStaticVars.EnumKekoState.STANDBY;
@@ -484,12 +484,12 @@ namespace AvatarQuest
                             // The model is only displaced during the last tile of the jump, 32
                             // updates of 2 pixels; 32 * 0.0528 is about 1.69 world units, roughly
                             // two tiles of 0.0132 * 64.
-                            if (mY < mNextPosY * 64 + 64 + hStaticVars.startY)
+                            if (mY < mNextPosY * hStaticVars.SIZE + hStaticVars.SIZE + hStaticVars.startY)
                             {
                                 UpdateAvatarJump();
                             }
                             mY -= 2;
-                            if (mY == mNextPosY * 64 + hStaticVars.startY)
+                            if (mY == mNextPosY * hStaticVars.SIZE + hStaticVars.startY)
                             {
                                 PlayRandomIdle();
                                 mState = hStaticVars.EnumKekoState.STANDBY;
@@ -501,12 +501,12 @@ namespace AvatarQuest
                             }
                             break;
                         case (hStaticVars.EnumKekoDirection.DOWN):
-                            if (mY > mNextPosY * 64 - 64 + hStaticVars.startY)
+                            if (mY > mNextPosY * hStaticVars.SIZE - hStaticVars.SIZE + hStaticVars.startY)
                             {
                                 UpdateAvatarJump();
                             }
                             mY += 2;
-                            if (mY == mNextPosY * 64 + hStaticVars.startY)
+                            if (mY == mNextPosY * hStaticVars.SIZE + hStaticVars.startY)
                             {
                                 PlayRandomIdle();
                                 mState = hStaticVars.EnumKekoState.STANDBY;
@@ -518,12 +518,12 @@ namespace AvatarQuest
                             }
                             break;
                         case (hStaticVars.EnumKekoDirection.LEFT):
-                            if (mX < mNextPosX * 64 + 64 + hStaticVars.startX)
+                            if (mX < mNextPosX * hStaticVars.SIZE + hStaticVars.SIZE + hStaticVars.startX)
                             {
                                 UpdateAvatarJump();
                             }
                             mX -= 2;
-                            if (mX == mNextPosX * 64 + hStaticVars.startX)
+                            if (mX == mNextPosX * hStaticVars.SIZE + hStaticVars.startX)
                             {
                                 PlayRandomIdle();
                                 mState = hStaticVars.EnumKekoState.STANDBY;
@@ -535,12 +535,12 @@ namespace AvatarQuest
                             }
                             break;
                         case (hStaticVars.EnumKekoDirection.RIGHT):
-                            if (mX > mNextPosX * 64 - 64 + hStaticVars.startX)
+                            if (mX > mNextPosX * hStaticVars.SIZE - hStaticVars.SIZE + hStaticVars.startX)
                             {
                                 UpdateAvatarJump();
                             }
                             mX += 2;
-                            if (mX == mNextPosX * 64 + hStaticVars.startX)
+                            if (mX == mNextPosX * hStaticVars.SIZE + hStaticVars.startX)
                             {
                                 PlayRandomIdle();
                                 mState = hStaticVars.EnumKekoState.STANDBY;
@@ -564,8 +564,8 @@ namespace AvatarQuest
                     UpdateAvatarTransport();
                     mPosX = mNextPosX;
                     mPosY = mNextPosY;
-                    mY = mPosY * 64 + hStaticVars.startY;
-                    mX = mPosX * 64 + hStaticVars.startX;
+                    mY = mPosY * hStaticVars.SIZE + hStaticVars.startY;
+                    mX = mPosX * hStaticVars.SIZE + hStaticVars.startX;
                     mNextRotation = mRotation + 360;
                     mState = hStaticVars.EnumKekoState.ROTATING;
                     mNextState = hStaticVars.EnumKekoState.STANDBY;
@@ -573,8 +573,8 @@ namespace AvatarQuest
                 case (hStaticVars.EnumKekoState.RESTART):
                     mPosX = mNextPosX;
                     mPosY = mNextPosY;
-                    mY = mPosY * 64 + hStaticVars.startY;
-                    mX = mPosX * 64 + hStaticVars.startX;
+                    mY = mPosY * hStaticVars.SIZE + hStaticVars.startY;
+                    mX = mPosX * hStaticVars.SIZE + hStaticVars.startX;
                     mState = hStaticVars.EnumKekoState.ROTATING;
                     mNextState = hStaticVars.EnumKekoState.STANDBY;
                     break;
@@ -616,7 +616,7 @@ namespace AvatarQuest
             }
             // One tile is 64 pixels, so a vertical teleport of 2 tiles moves 0.0132 * 64 * 2,
             // about 1.69 units. Sign follows the direction of the row change.
-            despla = forward * (float)(0.0132 * 64 * calc);
+            despla = forward * (float)(0.0132 * hStaticVars.SIZE * calc);
             world.Translation += despla;
 
             forward.Y = 0;
@@ -631,7 +631,7 @@ namespace AvatarQuest
                 calc = mPosX - mNextPosX;
                 forward.X = -1;
             }
-            despla = forward * (float)(0.0118 * 64 * calc);
+            despla = forward * (float)(0.0118 * hStaticVars.SIZE * calc);
             world.Translation += despla;
             hStaticVars.avatarRenderer.World = world;
 

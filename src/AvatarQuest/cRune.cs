@@ -42,8 +42,8 @@ namespace AvatarQuest
         {
             // Grid-to-pixel conversion, e.g. column 3 with startX 100 gives x = 3 * 64 + 100 =
             // 292.
-            mX = mPosX * 64 + hStaticVars.startX;
-            mY = mPosY * 64 + hStaticVars.startY;
+            mX = mPosX * hStaticVars.SIZE + hStaticVars.startX;
+            mY = mPosY * hStaticVars.SIZE + hStaticVars.startY;
             mState = EnumRuneState.STANDBY;
             switch (mType)
             {
@@ -351,15 +351,15 @@ namespace AvatarQuest
         {
             mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
             if (mState == EnumRuneState.CLEARED)
-                DrawTexture(mRune2, hStaticVars.startX + mPosX * 64, hStaticVars.startY +  mPosY * 64, 64, 64, Color.Gray);
+                DrawTexture(mRune2, hStaticVars.startX + mPosX * hStaticVars.SIZE, hStaticVars.startY +  mPosY * hStaticVars.SIZE, hStaticVars.SIZE, hStaticVars.SIZE, Color.Gray);
             else if (mState == EnumRuneState.STANDBY && mMarked)
             {
-                DrawTexture(mRune, hStaticVars.startX + mPosX * 64, hStaticVars.startY + mPosY * 64, 64, 64, new Color(255.0F,255.0F,255.0F, 0.5F));
+                DrawTexture(mRune, hStaticVars.startX + mPosX * hStaticVars.SIZE, hStaticVars.startY + mPosY * hStaticVars.SIZE, hStaticVars.SIZE, hStaticVars.SIZE, new Color(255.0F,255.0F,255.0F, 0.5F));
                 // Two passes: a half-transparent base plus the pulsing layer above it.
-                DrawTexture(mRune, hStaticVars.startX + mPosX * 64, hStaticVars.startY + mPosY * 64, 64, 64, new Color(255.0F, 255.0F, 255.0F, (float)mAlpha));
+                DrawTexture(mRune, hStaticVars.startX + mPosX * hStaticVars.SIZE, hStaticVars.startY + mPosY * hStaticVars.SIZE, hStaticVars.SIZE, hStaticVars.SIZE, new Color(255.0F, 255.0F, 255.0F, (float)mAlpha));
             }
             else 
-            DrawTexture(mRune, hStaticVars.startX + mPosX * 64, hStaticVars.startY + mPosY * 64);
+            DrawTexture(mRune, hStaticVars.startX + mPosX * hStaticVars.SIZE, hStaticVars.startY + mPosY * hStaticVars.SIZE);
             mSpriteBatch.End();
 
             base.Draw(gameTime);

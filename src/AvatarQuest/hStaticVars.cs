@@ -62,8 +62,7 @@ namespace AvatarQuest
         }
 
         /// <summary>
-        /// Cell size in pixels; cRune and cRune drawing use the literal 64, so both must change
-        /// together.
+        /// Cell size in pixels.
         /// </summary>
         public const int SIZE = 64;
         public static int startX;
