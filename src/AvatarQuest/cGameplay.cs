@@ -130,7 +130,7 @@ namespace AvatarQuest
         public cGameplay(Game game)
             : base(game)
 		{
-            mContent = new ContentManager((IServiceProvider)game.Services);
+            mContent = new ContentManager(game.Services);
             
             //Creacion de niveles
             Levels.initLevels();

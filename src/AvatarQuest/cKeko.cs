@@ -288,8 +288,8 @@ namespace AvatarQuest
         {
             bool foward = false;
             // Set up the animation matrices for a looped animation.
-            if (((int)currentType >= (int)AnimationType.Idle1)
-                && ((int)currentType <= (int)AnimationType.Idle4))
+            if ((currentType >= AnimationType.Idle1)
+                && (currentType <= AnimationType.Idle4))
             {
                 hStaticVars.idleAnimations[(int)currentType].Update(gameTime.ElapsedGameTime, false);
                 currentBoneTransforms = hStaticVars.idleAnimations[(int)currentType].BoneTransforms;
@@ -299,7 +299,7 @@ namespace AvatarQuest
             }
             else
             {
-                if (((int)currentType == (int)AnimationType.Walk))
+                if (currentType == AnimationType.Walk)
                 {
                     // Walking loops, so it never triggers the switch back to idle by itself.
                     hStaticVars.customAnimations[0].Update(gameTime.ElapsedGameTime, true);
@@ -772,15 +772,15 @@ namespace AvatarQuest
                 {
                     // Per-pixel world step when walking; vertical moves use 0.0132 and horizontal
                     // moves 0.0118, matching the teleport per-tile scales.
-                    despla = world.Forward * (float)(0.0132);
+                    despla = world.Forward * 0.0132f;
                 }
                 else if (mRotation == 90)
                 {
-                    despla = world.Forward * (float)(0.0118);
+                    despla = world.Forward * 0.0118f;
                 }
                 else if (mRotation == 270)
                 {
-                    despla = world.Forward * (float)(0.0118);
+                    despla = world.Forward * 0.0118f;
                 }
                 world.Right = Vector3.Cross(world.Forward, Vector3.Up);
                 world.Right = Vector3.Normalize(world.Right);
@@ -797,15 +797,15 @@ namespace AvatarQuest
             Vector3 despla = Vector3.Zero;
             if (mRotation == 180 || mRotation == 360 || mRotation == 0)
             {
-                despla = world.Forward * (float)(0.0528);
+                despla = world.Forward * 0.0528f;
             }
             else if (mRotation == 90)
             {
-                despla = world.Forward * (float)(0.05);
+                despla = world.Forward * 0.05f;
             }
             else if (mRotation == 270)
             {
-                despla = world.Forward * (float)(0.05);
+                despla = world.Forward * 0.05f;
             }
             world.Right = Vector3.Cross(world.Forward, Vector3.Up);
             world.Right = Vector3.Normalize(world.Right);

@@ -356,7 +356,7 @@ namespace AvatarQuest
             {
                 DrawTexture(mRune, hStaticVars.startX + mPosX * hStaticVars.SIZE, hStaticVars.startY + mPosY * hStaticVars.SIZE, hStaticVars.SIZE, hStaticVars.SIZE, new Color(255.0F,255.0F,255.0F, 0.5F));
                 // Two passes: a half-transparent base plus the pulsing layer above it.
-                DrawTexture(mRune, hStaticVars.startX + mPosX * hStaticVars.SIZE, hStaticVars.startY + mPosY * hStaticVars.SIZE, hStaticVars.SIZE, hStaticVars.SIZE, new Color(255.0F, 255.0F, 255.0F, (float)mAlpha));
+                DrawTexture(mRune, hStaticVars.startX + mPosX * hStaticVars.SIZE, hStaticVars.startY + mPosY * hStaticVars.SIZE, hStaticVars.SIZE, hStaticVars.SIZE, new Color(255.0F, 255.0F, 255.0F, mAlpha));
             }
             else 
             DrawTexture(mRune, hStaticVars.startX + mPosX * hStaticVars.SIZE, hStaticVars.startY + mPosY * hStaticVars.SIZE);

@@ -252,7 +252,7 @@ namespace Helpers
         {
             // Music entries start at 50 so this one comparison tells songs from effects; new
             // effects must stay below 50.
-            if ((int)sound >= (int)Sounds.Music1)
+            if (sound >= Sounds.Music1)
             {
                 // The enum name is used as the XACT cue name, so entries must match cue names
                 // exactly.
