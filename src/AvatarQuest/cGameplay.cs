@@ -1155,9 +1155,7 @@ namespace AvatarQuest
                             }
                         }
                         hSound.Play(hSound.Sounds.Lost);
-                        int perfect = mPerfect * 50;
-                        int mResumedScore = perfect;
-                        hStaticVars.mScore = hStaticVars.mScore + mResumedScore;
+                        hStaticVars.mScore = hStaticVars.mScore + mPerfect * 50;
                         
                         hStaticVars.character.Visible = false;
                         mState = EnumGamePlay.PREDEAD;
@@ -1504,9 +1502,7 @@ namespace AvatarQuest
                             }
                         }
                         hSound.Play(hSound.Sounds.Lost);
-                        int perfect = mPerfect * 50;
-                        int mResumedScore = perfect;
-                        hStaticVars.mScore = hStaticVars.mScore + mResumedScore;
+                        hStaticVars.mScore = hStaticVars.mScore + mPerfect * 50;
                         
                         hStaticVars.character.Visible = false;
                         mState = EnumGamePlay.PREDEAD;
@@ -1648,11 +1644,7 @@ namespace AvatarQuest
                         mCount++;
 
                         //añadimos puntos
-                        int timesPoints = mCurrentTime * 100;
-                        int perfect = 0;
-                        perfect = mCurrentPerfect * 50;
-                        int mResumedScore = timesPoints + perfect;
-                        hStaticVars.mScore = hStaticVars.mScore + mResumedScore;
+                        hStaticVars.mScore = hStaticVars.mScore + mCurrentTime * 100 + mCurrentPerfect * 50;
                     }
 
                     if (!Guide.IsVisible)
@@ -1770,7 +1762,6 @@ namespace AvatarQuest
                         mPerfect = 0;
                         //mostrar el mapa
 
-                        mShowMap = 1;
                         mShowMap = 1;
                         mTime = Levels.STAGE1TIME[mLevelNumber];
                         mLastLevel = true;
@@ -2185,17 +2176,16 @@ namespace AvatarQuest
         /// </summary>
         public void drawResume()
         {
-            int timesPoints = mCurrentTime * 100;
-            int perfect = 0;
-            perfect = mCurrentPerfect * 50;
-            int mResumedScore = timesPoints + perfect;
+            int timePoints = mCurrentTime * 100;
+            int perfectPoints = mCurrentPerfect * 50;
+            int levelScore = timePoints + perfectPoints;
 
             DrawTexture(hStaticVars.mLevelCompleted, (1280 - hStaticVars.mLevelCompleted.Width) / 2, (720 - hStaticVars.mLevelCompleted.Height) / 2);
             DrawTextShadowed(mFontScores, mCurrentTime.ToString(), 630 - mFontScores.MeasureString(mCurrentTime.ToString()).X, 336 - mFontScores.MeasureString(mCurrentTime.ToString()).Y);
-            DrawTextShadowed(mFontScores, timesPoints.ToString(), 810 - mFontScores.MeasureString(timesPoints.ToString()).X, 336 - mFontScores.MeasureString(timesPoints.ToString()).Y);
+            DrawTextShadowed(mFontScores, timePoints.ToString(), 810 - mFontScores.MeasureString(timePoints.ToString()).X, 336 - mFontScores.MeasureString(timePoints.ToString()).Y);
             DrawTextShadowed(mFontScores, mCurrentPerfect.ToString(), 640 - mFontScores.MeasureString(mCurrentPerfect.ToString()).X, 363 - mFontScores.MeasureString(mCurrentPerfect.ToString()).Y);
-            DrawTextShadowed(mFontScores, perfect.ToString(), 810 - mFontScores.MeasureString(perfect.ToString()).X, 363 - mFontScores.MeasureString(perfect.ToString()).Y);
-            DrawTextShadowed(mFontScores, mResumedScore.ToString(), 810 - mFontScores.MeasureString(mResumedScore.ToString()).X, 395 - mFontScores.MeasureString(mResumedScore.ToString()).Y);
+            DrawTextShadowed(mFontScores, perfectPoints.ToString(), 810 - mFontScores.MeasureString(perfectPoints.ToString()).X, 363 - mFontScores.MeasureString(perfectPoints.ToString()).Y);
+            DrawTextShadowed(mFontScores, levelScore.ToString(), 810 - mFontScores.MeasureString(levelScore.ToString()).X, 395 - mFontScores.MeasureString(levelScore.ToString()).Y);
 
             DrawTextShadowed(mFontScores, hStaticVars.mScore.ToString(), 810 - mFontScores.MeasureString(hStaticVars.mScore.ToString()).X, 422 - mFontScores.MeasureString(hStaticVars.mScore.ToString()).Y);
         }
