@@ -69,7 +69,7 @@ namespace AvatarQuest
         private hStaticVars.EnumLevelType levelType;
         private hStaticVars.EnumLevelSize levelSize;
 
-        private int stageBackground;
+        private int mStage;
         
         private int mLevelNumber;
         private int mSubLevelNumber;
@@ -182,7 +182,7 @@ namespace AvatarQuest
             mState = EnumGamePlay.NEXT;
 
             //Select the level to load
-            stageBackground = hStaticVars.stage;
+            mStage = hStaticVars.stage;
             mCurrentBackground = hStaticVars.stage;
 
             mLevelNumber = hStaticVars.level;
@@ -193,7 +193,7 @@ namespace AvatarQuest
             //total sublevels
             mTotalSubLevels = Levels.STAGE1SUBLEVELS[0];
             
-            switch (stageBackground)
+            switch (mStage)
             {
                 case 1:
                     size = 3;
@@ -348,7 +348,7 @@ namespace AvatarQuest
         public void loadStage()
         {
 
-            switch (stageBackground)
+            switch (mStage)
             {
                 case 1: //beach
                     if (mBackgrounds[0] == null)
@@ -451,7 +451,7 @@ namespace AvatarQuest
             hStaticVars.EnumRuneType pathType;
             hStaticVars.EnumRuneType altType;
             hStaticVars.EnumRuneType type;
-            cRune last = null;
+            cRune firstTransporter = null;
 
             // The seed is the current millisecond (0 to 999), so two loads in the same millisecond
             // build the same colours.
@@ -483,7 +483,7 @@ namespace AvatarQuest
             hStaticVars.startY = (720 - size * hStaticVars.SIZE) / 2;
 
             //dependiendo del nivel
-            if (stageBackground > 1)
+            if (mStage > 1)
                 level = Levels.randomLevel(levelSize, levelType); //random
             else
                 level = Levels.selectLevel(mSubLevelNumber - 1, levelType); //el que sea seleccionado
@@ -537,14 +537,14 @@ namespace AvatarQuest
                         mLevel[j, i] = new cRune(Game, j, i, hStaticVars.EnumRuneType.TRANSPORTER);
                         // Every later transporter is linked both ways with the first transporter
                         // found in the scan.
-                        if (last == null)
+                        if (firstTransporter == null)
                         {
-                            last = mLevel[j, i];
+                            firstTransporter = mLevel[j, i];
                         }
                         else
                         {
-                            last.newTransporter(mLevel[j, i]);
-                            mLevel[j, i].newTransporter(last);
+                            firstTransporter.newTransporter(mLevel[j, i]);
+                            mLevel[j, i].newTransporter(firstTransporter);
                         }
                     }
                     else if (level[i * size + j] == 4)
@@ -565,13 +565,13 @@ namespace AvatarQuest
             hStaticVars.lastType = hStaticVars.EnumRuneType.EMPTY;
 
             //añadir la kekoEspatadada
-            if (stageBackground == 1 && mLevelNumber == 0 && mSubLevelNumber == 1)
+            if (mStage == 1 && mLevelNumber == 0 && mSubLevelNumber == 1)
             {
                 mLevel[1, 0].mark();
                 mLevel[1, 1].mark();
                 mLevel[1, 2].mark();
             }
-            else if (stageBackground == 1 && mLevelNumber == 1 && mSubLevelNumber == 1)
+            else if (mStage == 1 && mLevelNumber == 1 && mSubLevelNumber == 1)
             {
                 mLevel[0, 0].mark();
                 mLevel[1, 0].mark();
@@ -580,7 +580,7 @@ namespace AvatarQuest
                 mLevel[1, 2].mark();
                 mLevel[2, 2].mark();
             }
-            else if (stageBackground == 1 && mLevelNumber == 2 && mSubLevelNumber == 1)
+            else if (mStage == 1 && mLevelNumber == 2 && mSubLevelNumber == 1)
             {
                 mLevel[1, 0].mark();
                 mLevel[1, 1].mark();
@@ -928,7 +928,7 @@ namespace AvatarQuest
         /// <param name="activate"></param>
         private void activateEffects(bool activate)
         {
-            switch (stageBackground)
+            switch (mStage)
             {
                 case 1:
                     if (activate == true)
@@ -990,7 +990,7 @@ namespace AvatarQuest
 
                         if (!skiptutorial)
                         {
-                            if (stageBackground == 1)
+                            if (mStage == 1)
                             {
                                 if (mLevelNumber == 0 || mLevelNumber == 1 || mLevelNumber == 2)
                                 {
@@ -1044,7 +1044,7 @@ namespace AvatarQuest
                         mBlow.end();
 
                         //save game!
-                        hStaticVars.stage = stageBackground;
+                        hStaticVars.stage = mStage;
                         hStaticVars.level = mLevelNumber;
                         // The sublevel is stored one lower because Initialize hands it to NEXT,
                         // which increments it again. A value of 0 is kept as 0.
@@ -1063,9 +1063,9 @@ namespace AvatarQuest
                         Game.Components.Remove(mBlow);
                         Game.Components.Add(mBlow);
 
-                        if (mCurrentBackground != stageBackground)
+                        if (mCurrentBackground != mStage)
                         {
-                            mCurrentBackground = stageBackground;
+                            mCurrentBackground = mStage;
                         }
                     }
                     else if (mCount == 20)
@@ -1260,7 +1260,7 @@ namespace AvatarQuest
                             else if (hInput.GamePadUpPressed(hStaticVars.playerIndex))
                             {
                                 // A plain step up from row 0 leaves through the exit. That exit
-                                // needs the character to be fully STATIC.
+                                // needs the character to be in STANDBY.
                                 if (hStaticVars.character.getPosY() > 0)
                                 {
                                     mLevel[hStaticVars.character.getPosX(), hStaticVars.character.getPosY() - 1].moveTo();
@@ -1479,7 +1479,7 @@ namespace AvatarQuest
                     break;
                 
                 // The clock keeps running while the exit animation plays, so time can still run
-                // out here. The result is judged only once the character is STATIC again.
+                // out here. The result is judged only once the character is in STANDBY again.
                 case EnumGamePlay.PREWIN:
 
                     #region PREWIN
@@ -1515,24 +1515,24 @@ namespace AvatarQuest
                             
                             mCurrentTime = mTime;
 
-                            bool condition = false;
+                            bool isPerfect = false;
                             //perfect sublevel
                             if (hStaticVars.numRainbow <= 0)
                             {
                                 if (hStaticVars.numRainbow == 0 && twoCleared())
                                 {
-                                    condition = true;
+                                    isPerfect = true;
                                 }
                                 else if (hStaticVars.numRainbow != 0 || twoCleared())
                                 {
                                     if (hStaticVars.numTransporter <= 0 && oneCleared())
                                     {
-                                        condition = true;
+                                        isPerfect = true;
                                     }
                                 }
                             }
 
-                            if (condition == true)
+                            if (isPerfect == true)
                             {
                                 Game.Components.Add(mTimeBonus);
                                 mTimeBonus.start();
@@ -1545,7 +1545,7 @@ namespace AvatarQuest
                                 
                                 // Only stage 1 shows the "missed" screen after a non-perfect
                                 // finish. The other stages go straight to WIN.
-                                if (stageBackground == 1)
+                                if (mStage == 1)
                                 {
                                     for (int i = 0; i < size; i++)
                                     {
@@ -1588,7 +1588,7 @@ namespace AvatarQuest
                     // or 30 seconds.
                     if (mCount == 90)
                     {
-                        switch (stageBackground)
+                        switch (mStage)
                         {
                             case 1:
                                 mTime += 10;
@@ -1747,7 +1747,7 @@ namespace AvatarQuest
             hStaticVars.runeLeft = null;
             mLastLevel = false;
             //updateamos a el siguiente nivel
-            switch (stageBackground)
+            switch (mStage)
             {
                 case 1:
                     mSubLevelNumber++;
@@ -1795,7 +1795,7 @@ namespace AvatarQuest
                         mPerfect = 0;
                         
                         mTime = Levels.STAGE2TIME[0]; //lo cambiamos por el 1
-                        stageBackground++;
+                        mStage++;
                         mLevelNumber = 0;
                         mSubLevelNumber = 1;
                         size = 4; //cambiamos el tamaño
@@ -1826,7 +1826,7 @@ namespace AvatarQuest
 
                             mLevelNumber = 1;
                             mSubLevelNumber = 1;
-                            stageBackground = 4;
+                            mStage = 4;
                             mTime = Levels.STAGE4TIME[mLevelNumber];
                             mShowMap = 11;
                             mLastLevel = true;
@@ -1885,7 +1885,7 @@ namespace AvatarQuest
                         mPerfect = 0;
                         
                         mTime = Levels.STAGE3TIME[0]; //lo cambiamos por el 1
-                        stageBackground++;
+                        mStage++;
                         mLevelNumber = 0;
                         mSubLevelNumber = 1;
 
@@ -1949,7 +1949,7 @@ namespace AvatarQuest
                         mCurrentPerfect = mPerfect;
                         mPerfect = 0;
                         mTime = Levels.STAGE4TIME[0];
-                        stageBackground++;
+                        mStage++;
                         mLevelNumber = 0;
                         mSubLevelNumber = 1;
                         size = 6;
@@ -2011,7 +2011,7 @@ namespace AvatarQuest
                         //sound final felicitación
                         hSound.Play(hSound.Sounds.Gamecomplete);
                         congrats = mContent.Load<Texture2D>("Content/Gameplay/congrats");
-                        stageBackground = 1;
+                        mStage = 1;
                         mLevelNumber = 0;
                         mSubLevelNumber = 0;
                         size = 3;
