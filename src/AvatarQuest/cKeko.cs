@@ -286,7 +286,7 @@ namespace AvatarQuest
 
         private void Animate(GameTime gameTime)
         {
-            bool foward = false;
+            bool finished = false;
             // Set up the animation matrices for a looped animation.
             if ((currentType >= AnimationType.Idle1)
                 && (currentType <= AnimationType.Idle4))
@@ -295,7 +295,7 @@ namespace AvatarQuest
                 currentBoneTransforms = hStaticVars.idleAnimations[(int)currentType].BoneTransforms;
                 // Non-looping idles switch to a new random idle once they reach their end.
                 if (hStaticVars.idleAnimations[(int)currentType].CurrentPosition == hStaticVars.idleAnimations[(int)currentType].Length)
-                { foward = true; }
+                { finished = true; }
             }
             else
             {
@@ -313,10 +313,10 @@ namespace AvatarQuest
                     hStaticVars.customAnimations[animationIndex].Update(gameTime.ElapsedGameTime, false);
                     currentBoneTransforms = hStaticVars.customAnimations[animationIndex].BoneTransforms;
                     if (hStaticVars.customAnimations[animationIndex].CurrentPosition == ((CustomAvatarAnimation.CustomAvatarAnimationData)hStaticVars.customAnimations[animationIndex]).Length)
-                    { foward = true; }
+                    { finished = true; }
                 }
             }
-            if (foward)
+            if (finished)
             {
                 PlayRandomIdle();
             }

@@ -27,7 +27,7 @@ namespace AvatarQuest
         private cRune mRuneTransporter;
         private bool mMarked;
         private float mAlpha,
-                                mCount;
+                                mAlphaStep;
 
 
         public cRune(Game game, int posX, int posY, hStaticVars.EnumRuneType runeType)
@@ -91,7 +91,7 @@ namespace AvatarQuest
             }
             mMarked = false;
             mAlpha = 0.0F;
-            mCount = 0.02F;
+            mAlphaStep = 0.02F;
             base.Initialize();
         }
 
@@ -334,14 +334,14 @@ namespace AvatarQuest
                 if (mAlpha > 1.0F)
                 {
                     mAlpha = 1.0F;
-                    mCount = -mCount;
+                    mAlphaStep = -mAlphaStep;
                 }
                 else if (mAlpha < 0.0F)
                 {
                     mAlpha = 0.0F;
-                    mCount = -mCount;
+                    mAlphaStep = -mAlphaStep;
                 }
-                mAlpha += mCount;
+                mAlpha += mAlphaStep;
             }
           
             base.Update(gameTime);

@@ -50,10 +50,10 @@ namespace AvatarQuest
             mSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
             // Top image moves from y = -50 down to 230, bottom image from y = 720 up to 380, over
             // 60 updates.
-            int valor = -50 + (mCount * 280 )/ 60;
-            int valor2 = (720 - (mCount * 340) / 60);
-            DrawTexture(hStaticVars.mTimeBonus[0], (1280 - hStaticVars.mTimeBonus[0].Width) / 2, valor);
-            DrawTexture(hStaticVars.mTimeBonus[1], (1280 - hStaticVars.mTimeBonus[1].Width) / 2, valor2);
+            int topY = -50 + (mCount * 280 )/ 60;
+            int bottomY = (720 - (mCount * 340) / 60);
+            DrawTexture(hStaticVars.mTimeBonus[0], (1280 - hStaticVars.mTimeBonus[0].Width) / 2, topY);
+            DrawTexture(hStaticVars.mTimeBonus[1], (1280 - hStaticVars.mTimeBonus[1].Width) / 2, bottomY);
             mSpriteBatch.End();
 
             base.Draw(gameTime);

@@ -43,7 +43,7 @@ namespace AvatarQuest
         /// <summary>
         /// Milliseconds a status message stays on screen.
         /// </summary>
-        private const int TIMEMESSSAGE = 2000;
+        private const int TIMEMESSAGE = 2000;
         private static int mTimeMessage = 0;
         private static enumAction mAction= enumAction.NoAction;
         private static ContentManager mContent;
@@ -202,7 +202,7 @@ namespace AvatarQuest
             // The action and timer are set before the lock check, so a locked save still starts
             // the message countdown.
             mAction = enumAction.Save;
-            mTimeMessage = TIMEMESSSAGE;
+            mTimeMessage = TIMEMESSAGE;
             
             if (lockMemory)
                 return;
@@ -259,7 +259,7 @@ namespace AvatarQuest
         public static void loadGame()
         {
             mAction = enumAction.Load;
-            mTimeMessage = TIMEMESSSAGE;            
+            mTimeMessage = TIMEMESSAGE;            
 
             if (lockMemory)
                 return;

@@ -100,7 +100,7 @@ namespace Helpers
         {
             if (vibrate)
             {
-                byte z = 0; // Number of player vibration
+                byte idlePads = 0; // Number of players not vibrating
 
                 for (int i = 0; i < 4; i++)
                 {
@@ -118,17 +118,17 @@ namespace Helpers
                             else 
                             { 
                                 vibration[i] = false;
-                                // z counts pads that are idle or were stopped this frame. Only all
-                                // four idle clears the vibrate flag.
-                                z++;
+                                // idlePads counts pads that are idle or were stopped this frame.
+                                // Only all four idle clears the vibrate flag.
+                                idlePads++;
                             }
                         }
                     }
-                    else { z++; }
+                    else { idlePads++; }
                 }
 
                 // Stop all player vibration
-                if (z == 4) { vibrate = false; }
+                if (idlePads == 4) { vibrate = false; }
             }
         }
     }
